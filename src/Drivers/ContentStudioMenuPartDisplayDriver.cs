@@ -30,7 +30,7 @@ public sealed class ContentStudioMenuPartDisplayDriver : ContentPartDisplayDrive
    }
     // An absent maxDepth is allowed; a present one must fit in an Int32 and lie in 1..10, so 2.5,
     // "3" or 11 are all rejected.
-    if(document.RootElement.TryGetProperty("maxDepth",out var maxDepth)&&(!maxDepth.TryGetInt32(out var depth)||depth<1||depth>10))
+    if(document.RootElement.TryGetProperty("maxDepth",out var maxDepth)&&(maxDepth.ValueKind!=JsonValueKind.Number||!maxDepth.TryGetInt32(out var depth)||depth<1||depth>10))
     {
      AddError(context,S["The maxDepth value must be a whole number between 1 and 10."]);return await EditAsync(part,context);
     }

@@ -30,7 +30,7 @@ public sealed class ContentStudioTaxonomyPartDisplayDriver : ContentPartDisplayD
    }
    // Absent maxDepth is accepted; a present value must be an Int32 between 1 and 10 inclusive, so
    // 0 or 10.5 fail.
-   if(document.RootElement.TryGetProperty("maxDepth",out var maxDepth)&&(!maxDepth.TryGetInt32(out var depth)||depth<1||depth>10))
+   if(document.RootElement.TryGetProperty("maxDepth",out var maxDepth)&&(maxDepth.ValueKind!=JsonValueKind.Number||!maxDepth.TryGetInt32(out var depth)||depth<1||depth>10))
    {
     AddError(context,S["The maxDepth value must be a whole number between 1 and 10."]);return await EditAsync(part,context);
    }
