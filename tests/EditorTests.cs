@@ -73,7 +73,7 @@ public sealed class EditorTests
         using var site = new Site();
         const string url = "/Admin/TypePart/Article/ContentStudioPart";
         const string field = "ContentStudioPartSettingsDisplayDriver.EditorModel";
-        var settings = () => site.Definitions.Types.Single().Parts.Single(part => part.Name == url.Split('/')[^1]).GetSettings<ContentStudioPartSettings>();
+        var settings = () => site.Definitions.Types.Single().Parts.Single(part => part.Name == nameof(ContentStudioPart)).GetSettings<ContentStudioPartSettings>();
         Assert.DoesNotContain(field, await site.CreateClient().GetStringAsync("/Admin/TypePart/Article/Article"));
 
         var refused = await site.PostAsync(url, (field, "[]"));

@@ -83,7 +83,7 @@ namespace OrchardCore.Mvc.ModelBinding
     public static class ModelStateDictionaryExtensions
     {
         public static void AddModelError(this ModelStateDictionary modelState, string prefix, string key, string errorMessage) =>
-            modelState.AddModelError(string.IsNullOrEmpty(prefix) ? key : $"{prefix}.{key}", errorMessage);
+            modelState.AddModelError($"{prefix}.{key}", errorMessage);
     }
 }
 
