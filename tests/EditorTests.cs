@@ -56,14 +56,16 @@ public sealed class EditorTests
         Assert.Equal("{\n  \"maxDepth\": 4\n}", Part<ContentStudioTaxonomyPart>(site).EditorModel);
     }
 
-    [Fact]
-    public async Task TaxonomyEditorRefusesAMaxDepthThatIsNotANumber()
+    [Theory]
+    [InlineData("""{"maxDepth":"3"}""", "The maxDepth value must be a whole number between 1 and 10.")]
+    [InlineData("", "The Content Studio taxonomy model is invalid JSON: ")]
+    public async Task TaxonomyEditorRefusesABadModelAndKeepsTheStoredOne(string model, string message)
     {
         using var site = new Site();
 
-        var response = await site.PostAsync(TaxonomyUrl, (TaxonomyField, """{"maxDepth":"3"}"""));
+        var response = await site.PostAsync(TaxonomyUrl, (TaxonomyField, model));
 
-        Assert.Contains("The maxDepth value must be a whole number between 1 and 10.", await response.Content.ReadAsStringAsync());
+        Assert.Contains(message, await response.Content.ReadAsStringAsync());
         Assert.Equal(ContentStudioTaxonomyPart.DefaultEditorModel, Part<ContentStudioTaxonomyPart>(site).EditorModel);
     }
 
@@ -78,6 +80,8 @@ public sealed class EditorTests
 
         var refused = await site.PostAsync(url, (field, "[]"));
         Assert.Contains("The Content Studio editor model must be a JSON object.", await refused.Content.ReadAsStringAsync());
+        var empty = await site.PostAsync(url, (field, ""));
+        Assert.Contains("The Content Studio editor model is invalid JSON: ", await empty.Content.ReadAsStringAsync());
         Assert.Equal(new ContentStudioPartSettings().EditorModel, settings().EditorModel);
 
         Assert.Equal(HttpStatusCode.Redirect, (await site.PostAsync(url, (field, """{"version":2}"""))).StatusCode);
