@@ -6,6 +6,7 @@ using Microsoft.AspNetCore.Http;
 using OrchardCore.ContentManagement.Metadata.Models;
 using OrchardCore.ContentTypes.Editors;
 using OrchardCore.DisplayManagement.Handlers;
+using OrchardCore.DisplayManagement.Views;
 
 namespace ZenriTra.OrchardCore.ContentStudio.Core.Drivers;
 
@@ -96,7 +97,7 @@ public sealed class ContentStudioAITypeSettingsDisplayDriver : ContentTypeDefini
         _editor = editor;
     }
 
-    public override async Task<global::OrchardCore.DisplayManagement.Views.IDisplayResult?> EditAsync(ContentTypeDefinition definition, BuildEditorContext context)
+    public override async Task<IDisplayResult?> EditAsync(ContentTypeDefinition definition, BuildEditorContext context)
     {
         // Returning null hides the editor entirely for users without the permission, matching
         // UpdateAsync, which also refuses to save for them.
@@ -109,7 +110,7 @@ public sealed class ContentStudioAITypeSettingsDisplayDriver : ContentTypeDefini
             .Location("Content:20");
     }
 
-    public override async Task<global::OrchardCore.DisplayManagement.Views.IDisplayResult?> UpdateAsync(ContentTypeDefinition definition, UpdateTypeEditorContext context)
+    public override async Task<IDisplayResult?> UpdateAsync(ContentTypeDefinition definition, UpdateTypeEditorContext context)
     {
         // Prefix is the driver's own prefix, so binding reads the same field names the edit shape
         // rendered.
@@ -134,7 +135,7 @@ public sealed class ContentStudioAIPartSettingsDisplayDriver : ContentPartDefini
         _editor = editor;
     }
 
-    public override async Task<global::OrchardCore.DisplayManagement.Views.IDisplayResult?> EditAsync(ContentPartDefinition definition, BuildEditorContext context)
+    public override async Task<IDisplayResult?> EditAsync(ContentPartDefinition definition, BuildEditorContext context)
     {
         if (!await _editor.CanManageAsync())
         {
@@ -145,7 +146,7 @@ public sealed class ContentStudioAIPartSettingsDisplayDriver : ContentPartDefini
             .Location("Content:20");
     }
 
-    public override async Task<global::OrchardCore.DisplayManagement.Views.IDisplayResult?> UpdateAsync(ContentPartDefinition definition, UpdatePartEditorContext context)
+    public override async Task<IDisplayResult?> UpdateAsync(ContentPartDefinition definition, UpdatePartEditorContext context)
     {
         // Settings are only written when the update succeeded, so a rejected or unauthorised post
         // leaves the part definition unchanged.
@@ -168,7 +169,7 @@ public sealed class ContentStudioAITypePartSettingsDisplayDriver : ContentTypePa
         _editor = editor;
     }
 
-    public override async Task<global::OrchardCore.DisplayManagement.Views.IDisplayResult?> EditAsync(ContentTypePartDefinition definition, BuildEditorContext context)
+    public override async Task<IDisplayResult?> EditAsync(ContentTypePartDefinition definition, BuildEditorContext context)
     {
         if (!await _editor.CanManageAsync())
         {
@@ -179,7 +180,7 @@ public sealed class ContentStudioAITypePartSettingsDisplayDriver : ContentTypePa
             .Location("Content:20");
     }
 
-    public override async Task<global::OrchardCore.DisplayManagement.Views.IDisplayResult?> UpdateAsync(ContentTypePartDefinition definition, UpdateTypePartEditorContext context)
+    public override async Task<IDisplayResult?> UpdateAsync(ContentTypePartDefinition definition, UpdateTypePartEditorContext context)
     {
         // Type-part settings are stored on the type's use of the part, separate from the
         // part-level settings edited above.
@@ -202,7 +203,7 @@ public sealed class ContentStudioAIFieldSettingsDisplayDriver : ContentPartField
         _editor = editor;
     }
 
-    public override async Task<global::OrchardCore.DisplayManagement.Views.IDisplayResult?> EditAsync(ContentPartFieldDefinition definition, BuildEditorContext context)
+    public override async Task<IDisplayResult?> EditAsync(ContentPartFieldDefinition definition, BuildEditorContext context)
     {
         if (!await _editor.CanManageAsync())
         {
@@ -213,7 +214,7 @@ public sealed class ContentStudioAIFieldSettingsDisplayDriver : ContentPartField
             .Location("Content:20");
     }
 
-    public override async Task<global::OrchardCore.DisplayManagement.Views.IDisplayResult?> UpdateAsync(ContentPartFieldDefinition definition, UpdatePartFieldEditorContext context)
+    public override async Task<IDisplayResult?> UpdateAsync(ContentPartFieldDefinition definition, UpdatePartFieldEditorContext context)
     {
         // Field settings are stored per field within its part, separate from part and type
         // settings.
